@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.ServiceModel;
 using KNmRPDosBD;
-using KNmRPDosBD.ServiceReference;
 using KNmRPDosWCF;
 using Xunit;
 
@@ -27,9 +26,7 @@ public class KNmRPDosTests : IDisposable
 
     private void OpenHost()
     {
-        host = new ServiceHost(typeof(KNmRPDosService));
-        host.AddServiceEndpoint(typeof(IKNmRPDosWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/IKNmRPDosWCF");
-        host.Open();
+        host = Program.OpenHost(port.ToString());
     }
 
     private void DropConnection()

@@ -129,11 +129,17 @@ namespace KNmRPDosWCF
 
     public static class Program
     {
-        public static void Main(string[] args)
+        public static ServiceHost OpenHost(string port)
         {
             var host = new ServiceHost(typeof(KNmRPDosService));
-            host.AddServiceEndpoint(typeof(IKNmRPDosWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + args[0] + "/IKNmRPDosWCF");
+            host.AddServiceEndpoint(typeof(IKNmRPDosWCF), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + port + "/IKNmRPDosWCF");
             host.Open();
+            return host;
+        }
+
+        public static void Main(string[] args)
+        {
+            var host = OpenHost(args[0]);
             Console.WriteLine("Listening on port " + args[0]);
             while (Console.ReadLine() != null) { }
             host.Close();
