@@ -84,7 +84,7 @@ public class KNmRPDosTests : IDisposable
     }
 
     [Fact]
-    public void AS_GetRecords_SendsDBNullAndNullAsEmpty_AndClearsTheCallersParams()
+    public void AS_GetRecords_SendsDBNullAsEmpty_AndClearsTheCallersParams()
     {
         Login();
         int recsOut;
