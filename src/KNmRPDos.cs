@@ -612,13 +612,19 @@ namespace KNmRPDosBD
 
         /// <summary>
         /// Keeps the endpoint arguments so the connection can be rebuilt later, then opens a new
-        /// channel. Calling this again replaces com with a new channel.
+        /// channel. Calling this again aborts the channel in com and replaces it with a new one.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
 
             g_valueA = valueA;
             g_valueB = valueB;
+
+            // Abort rather than Close: after a dropped connection Close would fail.
+            if (com != null)
+            {
+                ((System.ServiceModel.IClientChannel)com).Abort();
+            }
 
             var serviceWrapper = new ServiceWrapper<IKNmRPDosWCF>(valueA, valueB);
             com = serviceWrapper.Channel;
