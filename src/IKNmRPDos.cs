@@ -16,7 +16,7 @@ namespace KNmRPDosBD
         /// <summary>
         /// Must be called before any other member, because it creates the channel they all use.
         /// </summary>
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string server, string port);
 
         /// <summary>
         /// The input is kept by the implementation and replayed during automatic reconnection.

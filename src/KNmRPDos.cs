@@ -315,8 +315,8 @@ namespace KNmRPDosBD
         /// Endpoint arguments from the last Set_Appserver call, kept so InicializaServer can
         /// rebuild the channel.
         /// </summary>
-        private string g_valueA;
-        private string g_valueB;
+        private string g_server;
+        private string g_port;
         public KNmRPDos() { }
 
         /// <summary>
@@ -327,7 +327,7 @@ namespace KNmRPDosBD
         /// </summary>
         private void InicializaServer()
         {
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_server, g_port);
 
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
             {
@@ -614,11 +614,11 @@ namespace KNmRPDosBD
         /// Keeps the endpoint arguments so the connection can be rebuilt later, then opens a new
         /// channel. Calling this again aborts the channel in com and replaces it with a new one.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string server, string port)
         {
 
-            g_valueA = valueA;
-            g_valueB = valueB;
+            g_server = server;
+            g_port = port;
 
             // Abort rather than Close: after a dropped connection Close would fail.
             if (com != null)
@@ -626,7 +626,7 @@ namespace KNmRPDosBD
                 ((System.ServiceModel.IClientChannel)com).Abort();
             }
 
-            var serviceWrapper = new ServiceWrapper<IKNmRPDosWCF>(valueA, valueB);
+            var serviceWrapper = new ServiceWrapper<IKNmRPDosWCF>(server, port);
             com = serviceWrapper.Channel;
         }
 
