@@ -608,8 +608,6 @@ namespace KNmRPDosBD
 
         }
 
-        #region "New Method"
-
         /// <summary>
         /// Keeps the endpoint arguments so the connection can be rebuilt later, then opens a new
         /// channel. Calling this again aborts the channel in com and replaces it with a new one.
@@ -629,8 +627,6 @@ namespace KNmRPDosBD
             var serviceWrapper = new ServiceWrapper<IKNmRPDosWCF>(server, port);
             com = serviceWrapper.Channel;
         }
-
-        #endregion
 
         #region "Cierre del canal de comunicacion WCF"
 
